@@ -38,6 +38,7 @@ public class MainMenuAvatar : MonoBehaviour
         swimFraction += Time.deltaTime * swimRate;
         if (swimFraction >= 1f)
         {
+            transform.position = destPosition;
             if (hideOnArrival)
             {
                 Hide();
