@@ -24,8 +24,6 @@ public class SocialSyncManager : MonoBehaviour
 
     public void GiveAchievement(Abyss.Achievement achievement)
     {
-        Social.ReportProgress(achievement.ToString(), 100.0, success => {
-            Common.logDebug("Achievement " + achievement + (success ? " reported" : " not reported"));
-        });
+        Social.ReportProgress(achievement.ToString(), 100.0, success => { });
     }
 }

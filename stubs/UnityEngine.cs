@@ -62,18 +62,8 @@ namespace UnityEngine
             return copy;
         }
 
-        public static void Destroy(Object obj)
-        {
-            if (obj is GameObject)
-            {
-                ((GameObject)obj).Remove();
-                return;
-            }
-            (obj as MonoBehaviour)?.Disable();
-            ((Component)obj).gameObject.components.Remove((Component)obj);
-            obj.destroyed = true;
-        }
-
+        // The game destroys only whole objects.
+        public static void Destroy(Object obj) => ((GameObject)obj).Remove();
         public static void DestroyImmediate(Object obj) => Destroy(obj);
 
         public static void DontDestroyOnLoad(Object obj) =>

@@ -5,15 +5,22 @@ public class UnlockTests : SceneTest
 {
     static string Gems(GameObject view) => view.transform.FindChild("Gems").GetComponent<UILabel>().text;
 
-    [Fact]
-    public void UnlockingAGatedLevel()
+    // The full version with 150 gems, the first gate's popup open.
+    MapScene AtTheFirstGate(int thirdLevelStars)
     {
-        Stars(2, 2, 2);
+        Stars(2, 2, thirdLevelStars);
         PlayerPrefs.SetInt("Gems", 150);
         MapScene scene = Load();
         BuyFullVersion(scene);
-        LevelUnlockPopup popup = scene.Map.UnlockConfirmationPopup;
         scene.TapLevel(4);
+        return scene;
+    }
+
+    [Fact]
+    public void UnlockingAGatedLevel()
+    {
+        MapScene scene = AtTheFirstGate(2);
+        LevelUnlockPopup popup = scene.Map.UnlockConfirmationPopup;
         popup.Cancel();
         Assert.False(popup.gameObject.activeSelf);
         scene.TapLevel(4);
@@ -29,12 +36,8 @@ public class UnlockTests : SceneTest
     [Fact]
     public void TooFewStarsDoubleThePriceAndTooFewGemsOpenTheShop()
     {
-        Stars(2, 2, 1);
-        PlayerPrefs.SetInt("Gems", 150);
-        MapScene scene = Load();
-        BuyFullVersion(scene);
+        MapScene scene = AtTheFirstGate(1);
         LevelUnlockPopup popup = scene.Map.UnlockConfirmationPopup;
-        scene.TapLevel(4);
         Assert.Equal("200", Gems(popup.BitsMissingUI));
         popup.Confirm();
         Assert.True(scene.Shop.activeSelf);
