@@ -37,10 +37,11 @@ public static class SavedGameState
     // One entry per star slot, true where the star was earned.
     public static bool[] GetStarsForLevel(string levelId)
     {
+        int numStars = GetNumStarsForLevel(levelId);
         bool[] stars = new bool[STAR_SLOTS];
         for (int i = 0; i < stars.Length; i++)
         {
-            stars[i] = i < GetNumStarsForLevel(levelId);
+            stars[i] = i < numStars;
         }
         return stars;
     }

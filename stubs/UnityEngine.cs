@@ -387,8 +387,23 @@ namespace UnityEngine
     {
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
 
-        static Dictionary<string, string> Values => !File.Exists(FilePath) ? new Dictionary<string, string>() :
-            File.ReadAllLines(FilePath).Where(l => l.Contains('=')).ToDictionary(l => l.Split('=')[0], l => l.Substring(l.IndexOf('=') + 1));
+        static Dictionary<string, string> values;
+        static string loadedFrom;
+
+        // Read once for each data folder.
+        static Dictionary<string, string> Values
+        {
+            get
+            {
+                if (loadedFrom != FilePath)
+                {
+                    loadedFrom = FilePath;
+                    values = !File.Exists(FilePath) ? new Dictionary<string, string>() :
+                        File.ReadAllLines(FilePath).Where(l => l.Contains('=')).ToDictionary(l => l.Split('=')[0], l => l.Substring(l.IndexOf('=') + 1));
+                }
+                return values;
+            }
+        }
 
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out string value) ? value : defaultValue;
         public static int GetInt(string key, int defaultValue = 0) => int.TryParse(GetString(key), out int value) ? value : defaultValue;
@@ -396,8 +411,7 @@ namespace UnityEngine
 
         public static void SetString(string key, string value)
         {
-            Dictionary<string, string> values = Values;
-            values[key] = value;
+            Values[key] = value;
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllLines(FilePath, values.Select(p => p.Key + "=" + p.Value));
         }
