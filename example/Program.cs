@@ -93,16 +93,13 @@ public static class Program
                 marker.MapEntry.Category, marker.GetComponent<UISprite>().spriteName,
                 marker.GetComponent<UIButton>().enabled ? "clickable" : "not clickable", string.Concat(marker.StarLabels.Select(Star)),
                 marker.GateIcons.activeSelf ? " gate icons" : "", string.Concat(marker.GetComponentsInChildren<PlayerPortrait>().Select(p =>
-                    " friend " + p.NameLabel.text + " (" + p.Picture.mainTexture.name + ") at " + p.transform.localPosition + " x" + p.transform.localScale.x)));
+                    " friend " + p.NameLabel.text + " (" + p.Picture.mainTexture.name + ")")));
         }
         Console.WriteLine("stars: {0}, music {1}, centred on {2} for {3}", scene.Map.StarCounterLabel.text,
             GameObject.Find("BackgroundMusic").GetComponent<AudioSource>().isPlaying ? "playing" : "off",
             scene.Map.LevelsContainer.GetComponent<UICenterOnChild>().centeredObject.transform.localPosition, SavedGameState.LastSelectedLevel);
         Console.WriteLine("language: " + Localization.language + ", fonts " + string.Join(", ", scene.Labels.Select(l => l.name + " " + l.ambigiousFont.name)));
         Console.WriteLine("achievements: " + string.Join(", ", Social.Reported));
-        MainMenuAvatar avatar = scene.OnStage;
-        Console.WriteLine("on stage: {0}, idle {1}, idle sound {2}, aura {3}, facing {4}", avatar.WhoAmI, avatar.GetComponent<Animator>().GetBool("Idle"),
-            avatar.IdleSound.isPlaying ? "playing" : "off",
-            avatar.GetComponentsInChildren<ParticleSystem>(true)[0].gameObject.activeSelf ? "on" : "off", avatar.transform.localEulerAngles);
+        Console.WriteLine("on stage: {0}, idle {1}", scene.OnStage.WhoAmI, scene.OnStage.GetComponent<Animator>().GetBool("Idle"));
     }
 }

@@ -6,12 +6,17 @@ public class InitLocalisation : MonoBehaviour
     
     void Awake()
     {
-        string deviceLanguage = "en";
+        string deviceLanguage = EditorTestLanguage;
         
         // Reads the Android default locale.
-        AndroidJavaClass jclass = new AndroidJavaClass("java.util.Locale");
-        AndroidJavaObject locale = jclass.CallStatic<AndroidJavaObject>("getDefault");
-        deviceLanguage = locale.Call<string>("getLanguage");
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            using (AndroidJavaClass jclass = new AndroidJavaClass("java.util.Locale"))
+            using (AndroidJavaObject locale = jclass.CallStatic<AndroidJavaObject>("getDefault"))
+            {
+                deviceLanguage = locale.Call<string>("getLanguage");
+            }
+        }
 
         if (deviceLanguage == "uk" || deviceLanguage == "kk" || deviceLanguage == "be")
         {

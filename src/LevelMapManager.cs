@@ -198,7 +198,7 @@ public class LevelMapManager : MonoBehaviour
         }
         else
         {
-            TextAsset mapfile = Resources.Load<TextAsset>(LevelMapFileName);
+            TextAsset mapfile = Resources.Load<TextAsset>(Path.ChangeExtension(LevelMapFileName, null));
             lines = mapfile.ToString().Split('\n');
         }
         

@@ -351,6 +351,7 @@ namespace UnityEngine
     public static class Application
     {
         public static string persistentDataPath = ".";
+        public static RuntimePlatform platform = RuntimePlatform.Android;
         public static string loadedLevelName { get; internal set; }
 
         // Destroys every object but those kept by DontDestroyOnLoad.
@@ -360,6 +361,8 @@ namespace UnityEngine
             loadedLevelName = name;
         }
     }
+
+    public enum RuntimePlatform { Android, WindowsEditor }
 
     public class TextAsset : Object
     {
@@ -373,11 +376,10 @@ namespace UnityEngine
         // The prefabs, put in by the host.
         public static readonly Dictionary<string, Object> Prefabs = new Dictionary<string, Object>();
 
-        // Text comes from the Resources folder beside the program, under the name or with .txt.
+        // Text comes from the Resources folder beside the program: a name without its extension, as in the engine.
         public static T Load<T>(string path) where T : Object
         {
-            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-            file = File.Exists(file) ? file : file + ".txt";
+            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
             return Prefabs.ContainsKey(path) ? Prefabs[path] as T : File.Exists(file) ? new TextAsset(File.ReadAllText(file)) as T : null;
         }
     }
@@ -418,8 +420,9 @@ namespace UnityEngine
     }
 
     // Java on a device; here only java.util.Locale.getDefault().getLanguage(), from the process's culture.
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
+        public void Dispose() { }
         public T Call<T>(string methodName) => (T)(object)CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
     }
 
@@ -487,6 +490,7 @@ namespace UnityEngine
             HeldKeys.Clear();
             Social.Reported.Clear();
             Application.loadedLevelName = null;
+            Application.platform = RuntimePlatform.Android;
         }
     }
 }

@@ -11,6 +11,11 @@ public class LanguageTests : SceneTest
         MapScene scene = Load();
         Assert.Equal("ru", Localization.language);
         Assert.Equal("Font ru", scene.Labels[0].ambigiousFont.name);
+
+        Host.Clear();
+        Application.platform = RuntimePlatform.WindowsEditor;
+        Load();
+        Assert.Equal("en", Localization.language);
     }
 
     [Fact]
