@@ -46,7 +46,7 @@ public class LevelMapManager : MonoBehaviour
         UIWidget levelmapwidget = LevelsContainer.GetComponent<UIWidget>();
         // The offset puts grid (0,0) at the container's bottom-left corner. A 2000 x 4000 widget
         // gives an offset of (-1000, -2000).
-        MapOffset = new Vector2((float)levelmapwidget.width, (float)levelmapwidget.height) * -0.5f;
+        MapOffset = new Vector2(levelmapwidget.width, levelmapwidget.height) * -0.5f;
        
         // Markers need the parsed levels, and centring needs the markers, so this order must hold.
         ParseMapFile();
