@@ -345,7 +345,7 @@ public class LevelMapManager : MonoBehaviour
         Vector2 local = LocalCoords(gridCoords);
         obj.transform.parent = LevelsContainer;
         obj.transform.localPosition = new Vector3(local.x, local.y, z);
-        obj.transform.localScale = new Vector3(1, 1, 1);
+        obj.transform.localScale = Vector3.one;
         obj.transform.localEulerAngles = new Vector3(0, 0, rz);
         return obj;
     }
