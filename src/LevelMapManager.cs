@@ -191,8 +191,7 @@ public class LevelMapManager : MonoBehaviour
         if (Patcher.IsPatched && Patcher.IsPatchValid)
         {
             MemoryStream map = Patcher.getPatchedFileStream(DEFAULT_LEVEL_MAP_FILENAME);
-            byte[] bytes = map.ToArray();
-            string text = Encoding.UTF8.GetString(bytes);
+            string text = Encoding.UTF8.GetString(map.ToArray());
             // Splitting on '\n' leaves any '\r' on the line, which ends up in the last field.
             lines = text.Split('\n');
         }
@@ -216,8 +215,7 @@ public class LevelMapManager : MonoBehaviour
                 Debug.LogWarning("ParseMapFile invalid line: " + line);
             }
             else {
-                LevelMapEntry entry = new LevelMapEntry(fields);
-                levels.Add(entry);
+                levels.Add(new LevelMapEntry(fields));
             }
         }
     }
@@ -317,9 +315,8 @@ public class LevelMapManager : MonoBehaviour
         {
             for (int i = 0; i < markers.Count; ++i)
             {
-                LevelMarker m = markers[i];
                 List<FaceBookProfile> profiles = facebookManager.getPlayerList(i + 1);
-                m.AddPortraits(PlayerPortraitPrefab, profiles);
+                markers[i].AddPortraits(PlayerPortraitPrefab, profiles);
             }
         }
     }
