@@ -100,6 +100,7 @@ public static class Program
             scene.Map.LevelsContainer.GetComponent<UICenterOnChild>().centeredObject.transform.localPosition, SavedGameState.LastSelectedLevel);
         Console.WriteLine("language: " + Localization.language + ", fonts " + string.Join(", ", scene.Labels.Select(l => l.name + " " + l.ambigiousFont.name)));
         Console.WriteLine("achievements: " + string.Join(", ", Social.Reported));
-        Console.WriteLine("on stage: {0}, idle {1}", scene.OnStage.WhoAmI, scene.OnStage.GetComponent<Animator>().GetBool("Idle"));
+        MainMenuAvatar avatar = scene.OnStage;
+        Console.WriteLine("on stage: {0}, idle {1}", avatar.WhoAmI, avatar.GetComponent<Animator>().GetBool("Idle"));
     }
 }
